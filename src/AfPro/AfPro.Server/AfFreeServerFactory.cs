@@ -1,0 +1,9 @@
+using NConstruct.Server.Data;
+
+namespace AfPro.Server
+	{
+	public class AfServerFactory : AXServerFactory
+		{
+
+		}
+	}

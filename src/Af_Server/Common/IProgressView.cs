@@ -1,0 +1,7 @@
+namespace AfPro.Server.Common
+{
+    public interface IProgressView
+    {
+        void ReportProgress(int percentProgress, object userState);
+    }
+}

@@ -1,0 +1,10 @@
+namespace AfPro.Server.Services
+{
+    public enum ImportServiceAction
+    {
+        GetOldDatabaseTasks,
+        ImportAutofocusTasksAndReportProgress,
+        ImportAutofocusTasks
+
+    }
+}

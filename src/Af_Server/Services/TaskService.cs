@@ -1,0 +1,12 @@
+namespace AfPro.Server.Services
+{
+    public enum TaskServiceAction
+    {
+        LoadTasks,
+        GetTasksData,
+        FindFirstEmptyTaskAfterDescriptionNonEmpty,
+        LoadTasksData,
+        ReEnterToColumn2,
+        GetPageProperties
+    }
+}
