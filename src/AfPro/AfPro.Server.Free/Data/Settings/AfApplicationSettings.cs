@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 
 using NConstruct.Server.Data;
 using NConstruct.Server.Data.Core.Settings;
-using NConstruct.Server.IO;
 
 namespace AfPro.Server.Data.Settings
 	{

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 
-using NConstruct.Server.Data.Core.DTO.Base;
 using NConstruct.Server.Data.Core.Entity;
 
 using AfPro.Server.Data.Af.Entity;
