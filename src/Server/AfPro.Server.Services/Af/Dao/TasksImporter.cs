@@ -9,7 +9,6 @@ namespace AfPro.Server.Services.Dao
     public class TasksImporter : ITasksImporter
     {
         private readonly ITasksDao _TasksDao;
-        private readonly int _NumberOfRecords;
         private readonly IProgressView _ProgressView;
         private readonly DoWorkEventArgs _DoWorkEventArgs;
         private int _ProgressCounter;
@@ -31,7 +30,7 @@ namespace AfPro.Server.Services.Dao
         public TasksImporter(TasksDao tasksDao, int numberOfRecords, IProgressView progressView, DoWorkEventArgs doWorkEventArgs)
         {
             _TasksDao = tasksDao;
-            _NumberOfRecords = numberOfRecords;
+            _RecordsPerPage = numberOfRecords;
             _ProgressView = progressView;
             _DoWorkEventArgs = doWorkEventArgs;
         }
