@@ -170,12 +170,12 @@ namespace AfPro.Server.Services.Dao
                 {
                     if (firstEmptyTaskAfterNonEmpty.TaskType.Equals(AfConstants.UrgentTaskType))
                     {
-                        int newPageNum = firstEmptyTaskAfterNonEmpty.PageNum++;
+                        int newPageNum = firstEmptyTaskAfterNonEmpty.PageNum + 1;
                         var hql = "select e from TasksEntity e where e.PageNum =:PageNum and e.TaskType =:TaskType";
                         var query = _Session.CreateQuery(hql);
                         query.SetInt32("PageNum", newPageNum);
                         query.SetInt32("TaskType", AfConstants.NormalTaskType);
-                        var emptyNormalTask = query.UniqueResult() as TasksEntity;
+                        var emptyNormalTask = query.SetFirstResult(0).SetMaxResults(1).UniqueResult() as TasksEntity;
                         return new FirstEmptyTask(emptyNormalTask, true);
                     }
                     return new FirstEmptyTask(firstEmptyTaskAfterNonEmpty, false);
@@ -444,7 +444,7 @@ namespace AfPro.Server.Services.Dao
 
             if (IsLastNormalTaskOnPage(task))
             {
-                FindFirstActivePageAndInsert(task, pageSize);
+                FindFirstActivePageAndInsert(task, maxPageNumber, pageSize);
             } else
             { //update first empty task after
                 InsertOnNextPage(task, maxPageNumber, pageSize);
@@ -469,7 +469,7 @@ namespace AfPro.Server.Services.Dao
                     
                      if (emptyUrgentTask == null)
                      {
-                         var tasks = GenerateEmptyTasks(pageSize*AfConstants.NumberOfColumns, task.PageNum);
+                         var tasks = GenerateEmptyTasks(pageSize*AfConstants.NumberOfColumns, maxPageNumber + 1);
                          emptyUrgentTask = tasks[pageSize];
                      }
                     emptyUrgentTask.Description = task.Description;
@@ -494,7 +494,7 @@ namespace AfPro.Server.Services.Dao
        }
 
 
-        private void FindFirstActivePageAndInsert(TasksEntity task, int pageSize)
+        private void FindFirstActivePageAndInsert(TasksEntity task, int maxPageNumber, int pageSize)
         {
             var hql = "select e from TasksEntity e where e.Description = '' and e.TaskType =:TaskType";
             var query = _Session.CreateQuery(hql);
@@ -502,7 +502,7 @@ namespace AfPro.Server.Services.Dao
             TasksEntity emptyUrgentTask = query.SetFirstResult(0).SetMaxResults(1).UniqueResult() as TasksEntity;
             if (emptyUrgentTask == null)
             {
-                var tasks = GenerateEmptyTasks(pageSize*AfConstants.NumberOfColumns, task.PageNum);
+                var tasks = GenerateEmptyTasks(pageSize*AfConstants.NumberOfColumns, maxPageNumber + 1);
                 emptyUrgentTask = tasks[pageSize];
                 emptyUrgentTask.Description = task.Description;
                 _Session.Update(emptyUrgentTask);
@@ -511,6 +511,11 @@ namespace AfPro.Server.Services.Dao
             var i = emptyUrgentTask.PageNum;
             while (true)
             {
+                if (i > maxPageNumber)
+                {
+                    emptyUrgentTask = GenerateEmptyTasks(pageSize*AfConstants.NumberOfColumns, i)[pageSize];
+                    break;
+                }
                 var q = _Session.CreateQuery(
                     "select count(e.Id) from TasksEntity e where e.IsCompleted = 1 and e.PageNum = :PageNum");
                  q.SetInt32("PageNum", i);
