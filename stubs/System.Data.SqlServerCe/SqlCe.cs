@@ -161,7 +161,7 @@ namespace System.Data.SqlServerCe
         internal SqliteParameter Parameter { get { return _Parameter; } }
 
         /// <summary>
-        /// kept for NHibernate's SqlServerCeDriver, which sets it; SQLite binds by the value
+        /// kept for NHibernate's SqlServerCeDriver, which sets it on large objects; SQLite binds by DbType and value
         /// </summary>
         public SqlDbType SqlDbType { get; set; }
 

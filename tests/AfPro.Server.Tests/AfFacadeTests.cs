@@ -110,18 +110,9 @@ namespace AfPro.Server.Tests
             facade.Add("A", "B", "C", "D");
 
             facade.ReEnterToColumn2(null, facade.Task(1, "A"));
-
-            Assert.Equal("A", facade.LoadTasks(null, 2).UrgentAndUnfinishedTasks[0].Description);
-        }
-
-        [Fact]
-        public void ReEnterToColumn2OfTheLastNormalTaskOfAPage()
-        {
-            var facade = Backend.Start(3);
-            facade.Add("A", "B", "C", "D");
-
             facade.ReEnterToColumn2(null, facade.Task(1, "C"));
 
+            Assert.Equal("A", facade.LoadTasks(null, 2).UrgentAndUnfinishedTasks[0].Description);
             Assert.Equal("C", facade.LoadTasks(null, 1).UrgentAndUnfinishedTasks[0].Description);
         }
 
