@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 
 using Xunit;
@@ -7,6 +9,7 @@ using Xunit;
 using AfPro.Server.Common;
 using AfPro.Server.Data.Af.Entity;
 using AfPro.Server.Data.Enumerations;
+using AfPro.Server.Services.Dao;
 using AfPro.Server.Upgrade.UpgradeTo0x;
 
 namespace AfPro.Server.Tests
@@ -183,6 +186,21 @@ namespace AfPro.Server.Tests
             Assert.Equal(new[] { "X", "" }, facade.LoadTasks(null, 1).Tasks.Select(task => task.Description));
             Assert.Equal(new[] { "A", "" }, facade.LoadTasks(null, 2).Tasks.Select(task => task.Description));
             Assert.Equal(new[] { "C", "" }, facade.LoadTasks(null, 3).Tasks.Select(task => task.Description));
+        }
+
+        [Fact]
+        public void AfFreeRepositoryOpensTheAutoFocusDatabaseOfTheUser()
+        {
+            string applicationData = Backend.NewFile();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", applicationData);
+            string file = Path.Combine(applicationData, "AutoFocus", "Database", "Autofocus.sdf");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.Copy(OldDatabase(), file);
+
+            var repository = new AfFreeRepository();
+
+            Assert.Equal(3, repository.CurrentStatelessSession.CreateQuery("select e from TasksEntity e where e.Description <> ''").List().Count);
+            repository.ClearConfiguration();
         }
 
         class ProgressView : IProgressView

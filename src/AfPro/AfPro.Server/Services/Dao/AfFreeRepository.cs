@@ -16,7 +16,7 @@ namespace AfPro.Server.Services.Dao
 
         public AfFreeRepository()
             {
-            LoadConfiguration( @"C:\Users\user\AppData\Roaming\AutoFocus\Database\Autofocus.sdf");
+            LoadConfiguration( System.IO.Path.Combine( System.Environment.GetFolderPath( System.Environment.SpecialFolder.ApplicationData ), "AutoFocus", "Database", "Autofocus.sdf" ) );
             }
         public AfFreeRepository( string fileNameAndPath )
             {
