@@ -39,7 +39,7 @@ namespace AfPro.Server.Services
 		/// </summary>
 		public string UserSetting( AfEnumerations.UserSettingsKeys key )
 			{
-			return UserSettingsManager.Value( key ); ;
+			return UserSettingsManager.Value( key );
 			}
 
 		/// <summary>

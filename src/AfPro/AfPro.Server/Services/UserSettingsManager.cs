@@ -11,7 +11,7 @@ using NConstruct.Server.Services.SystemRemote;
 
 using AfPro.Server.Data.Af.Entity;
 using AfPro.Server.Services.Dao;
-using global::AfPro.Server.Data.Enumerations;
+using AfPro.Server.Data.Enumerations;
 
 namespace AfPro.Server.Services
 	{

@@ -48,8 +48,8 @@ namespace AfPro.Server.Services.Dao
             }
 
             var query = _Session.CreateQuery(hql);
-            var llbText = new SearchContext(text);
-            query.SetString("text", FilterWhereProcessor.CreateParameterValue(false, llbText));
+            var searchContext = new SearchContext(text);
+            query.SetString("text", FilterWhereProcessor.CreateParameterValue(false, searchContext));
             return query.List<TasksEntity>();
         }
 
@@ -187,8 +187,8 @@ namespace AfPro.Server.Services.Dao
 
         private bool IsLastNormalTaskOnPage(TasksEntity task)
         {
-            var maxIdOfTast = (int)GetScalarValue(ScalarOperations.MaxIdOfNormalTaskByPageNumber, task.PageNum);
-            if (maxIdOfTast.Equals(task.Id))
+            var maxIdOfTask = (int)GetScalarValue(ScalarOperations.MaxIdOfNormalTaskByPageNumber, task.PageNum);
+            if (maxIdOfTask.Equals(task.Id))
             {
                 return true;
             }
@@ -200,11 +200,7 @@ namespace AfPro.Server.Services.Dao
             var hql = "select e from TasksEntity e where e.Id = :id";
             var query = _Session.CreateQuery(hql);
             query.SetInt32("id", id);
-            var task = query.UniqueResult() as TasksEntity;
-            if (task != null)
-                return task;
-            return null;
-            
+            return query.UniqueResult() as TasksEntity;
         }
 
         #endregion 
@@ -249,7 +245,7 @@ namespace AfPro.Server.Services.Dao
         public TasksEntity FindLastTask()
         {
             var hql = "select e from TasksEntity e order by e.Id desc";
-            var query = _Session.CreateQuery(hql).SetFirstResult(0).SetMaxResults(1); ;
+            var query = _Session.CreateQuery(hql).SetFirstResult(0).SetMaxResults(1);
             
             return query.UniqueResult() as TasksEntity;
         }
@@ -392,9 +388,7 @@ namespace AfPro.Server.Services.Dao
 
         public TasksEntity GetNextTask(int nextId)
         {
-            var getNextTask = _Session.Load<TasksEntity>(nextId);
-            return getNextTask;
-
+            return _Session.Load<TasksEntity>(nextId);
         }
 
         public void UpdateImportedTask(TasksEntity taskToUpdate, TasksEntity tasksEntity)

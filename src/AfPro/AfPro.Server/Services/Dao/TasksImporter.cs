@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using AfPro.Server.Common;
+using AfPro.Server.Data.Af;
 using AfPro.Server.Data.Af.Entity;
 
 namespace AfPro.Server.Services.Dao
@@ -12,7 +13,7 @@ namespace AfPro.Server.Services.Dao
         private readonly IProgressView _ProgressView;
         private readonly DoWorkEventArgs _DoWorkEventArgs;
         private int _ProgressCounter;
-        private readonly int _RecordsPerPage = 20;
+        private readonly int _RecordsPerPage;
         private int _SlotIndex = 1;
 
         public TasksImporter(ITasksDao tasksDao)
@@ -67,7 +68,7 @@ namespace AfPro.Server.Services.Dao
                 }
                 TasksEntity importedTask = tasks[currentIdx];
                 TasksEntity taskInDb =  _TasksDao.GetNextTask(i);
-                if (taskInDb.TaskType == 1)
+                if (taskInDb.TaskType == AfConstants.NormalTaskType)
                 {
                     if (_ProgressView != null) _ProgressView.ReportProgress(++_ProgressCounter, "> Importing " + importedTask.Description);
                     _TasksDao.UpdateImportedTask(taskInDb, importedTask);
@@ -84,18 +85,16 @@ namespace AfPro.Server.Services.Dao
                 }
                 
                 CreateEmptySlots(currentPageNumber);
-                var lastIdOnPage = lastTaskId;
-                for (int k = lastIdOnPage + j * _RecordsPerPage * 2 + 1;
-                     k <= lastIdOnPage + j * _RecordsPerPage * 2 + 1 + _RecordsPerPage - 1;
+                for (int k = lastTaskId + j * _RecordsPerPage * AfConstants.NumberOfColumns + 1;
+                     k <= lastTaskId + j * _RecordsPerPage * AfConstants.NumberOfColumns + 1 + _RecordsPerPage - 1;
                      k++)
                 {
                     if (currentIdx == tasks.Count)
                     {
                         return;
                     }
-                    int dbId = k;
                     TasksEntity importedTask = tasks[currentIdx];
-                    TasksEntity taskInDb = _TasksDao.GetNextTask(dbId);
+                    TasksEntity taskInDb = _TasksDao.GetNextTask(k);
                     System.Console.Write(k + " ");
                     if (_ProgressView != null) _ProgressView.ReportProgress(++_ProgressCounter, "Importing " + importedTask.Description);
                     _TasksDao.UpdateImportedTask(taskInDb, importedTask);

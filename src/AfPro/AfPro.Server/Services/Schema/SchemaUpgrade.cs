@@ -61,8 +61,7 @@ namespace AfPro.Server.Upgrade
             using ( SqlCeConnection connection = new SqlCeConnection( NcServerApplication.NetConnectionString ) )
                 {
                 SqlCeCommand command = new SqlCeCommand( "UPDATE " + tableName + " SET " + columnName + " = @PrmValue", connection );
-                var prm = command.CreateParameter();
-                prm = command.Parameters.Add( new SqlCeParameter( "@PrmValue", SqlDbType.Bit, 1 ) );
+                var prm = command.Parameters.Add( new SqlCeParameter( "@PrmValue", SqlDbType.Bit, 1 ) );
                 prm.Value = value;
                 command.Connection.Open();
                 command.ExecuteNonQuery();
@@ -94,10 +93,10 @@ namespace AfPro.Server.Upgrade
         /// </summary>
         /// <param name="tableName">the table in which to add the new column</param>
         /// <param name="columnName">the name of the new column</param>
-        /// <param name="lenght">the length of the string</param>
-        protected virtual void AddStringColumn(string tableName, string columnName, int lenght)
+        /// <param name="length">the length of the string</param>
+        protected virtual void AddStringColumn(string tableName, string columnName, int length)
             {
-            ExecuteUpdate( "ALTER TABLE " + tableName + " ADD " + columnName + " nvarchar(" + lenght + ") null" );
+            ExecuteUpdate( "ALTER TABLE " + tableName + " ADD " + columnName + " nvarchar(" + length + ") null" );
             }
         /// <summary>
         /// create a primary key named constraintName on table tableName on the field 'Id&lt;tableName without its last character&gt;'
@@ -176,8 +175,7 @@ namespace AfPro.Server.Upgrade
                 using ( SqlCeConnection connection = new SqlCeConnection( NcServerApplication.NetConnectionString ) )
                     {
                     SqlCeCommand command = new SqlCeCommand( "UPDATE " + tableName + " SET " + columnName + " = @PrmValue", connection );
-                    var prm = command.CreateParameter();
-                    prm = command.Parameters.Add( new SqlCeParameter( "@PrmValue", SqlDbType.DateTime ) );
+                    var prm = command.Parameters.Add( new SqlCeParameter( "@PrmValue", SqlDbType.DateTime ) );
                     prm.Value = value;
                     command.Connection.Open();
                     command.ExecuteNonQuery();
